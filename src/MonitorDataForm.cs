@@ -240,9 +240,9 @@ namespace VspdDTU
 				string strLine = "";
 				for (int i = 0; i < dg_MonitorData.Columns.Count; i++)
 				{
-					// The header uses the column Name (Column1 to Column5), not the header text.
-					// Every field, including the last, is followed by a comma.
-					strLine += myDgvCollection[i].Name + ",";
+					// The header uses the header text the grid shows. Every field, including the
+					// last, is followed by a comma.
+					strLine += myDgvCollection[i].HeaderText + ",";
 				}
 
 				strLine = strLine + "\r\n";

@@ -316,9 +316,10 @@ namespace VspdDTU
             uint countToRead = ftvspcPort.InQue;
             byte[] buffer = new byte[countToRead];
             ftvspcPort.ReadData(buffer, (uint)buffer.Length);
-            // Bytes read from the virtual port go back to ftvspcSendData, which writes them to the
-            // same port. They are not sent to the network here.
-            ftvspcSendData(buffer);
+            // Bytes read from the virtual port go to the network and count in the receive total.
+            _vspdReceiveSum += buffer.Length;
+            this._vspdReceData = buffer;
+            SocketSendByte(buffer);
         }
 
         /// <summary>
@@ -368,6 +369,10 @@ namespace VspdDTU
             {
                 return localIP;
             }
+            set
+            {
+                localIP = value;
+            }
         }
         public int _localProt { get { return localProt; } set { localProt = value; } }
         public bool _isTorravo { get { return isTorravo; } set { isTorravo = value; } }
@@ -386,6 +391,8 @@ namespace VspdDTU
         private Color bc;
         private byte[] bufferRece = new byte[1024 * 1024 * 2];
         private Thread ReceiveData;
+        private Socket udpSocketClient;
+        private EndPoint ep;
 
         public long _tcpReceiveSum
         {
@@ -507,9 +514,8 @@ namespace VspdDTU
                 this.tcpReceData = value;
 
 
-                // This raises the serial-data event, not a separate TCP event, so TCP and serial
-                // data share VspdReceDataChange.
-                OnVspdReceDataChange(new EventArgs());
+                // Network data raises BufferReceChange; serial data raises VspdReceDataChange.
+                OnBufferReceChange(new EventArgs());
             }
         }
         #endregion
@@ -537,6 +543,10 @@ namespace VspdDTU
         /// <param name="eventArgs">传递的参数</param>
         private void OnBufferReceChange(EventArgs eventArgs)
         {
+            if (BufferReceChange != null)
+            {
+                BufferReceChange(this, eventArgs);
+            }
         }
         /// <summary>
         /// 显示当前连接状态改变事件，触发此事件
@@ -662,7 +672,8 @@ namespace VspdDTU
         }
         public void closeTcpServer()
         {
-            foreach (var item in this.clientConnectionItems.Values)
+            // Recv removes each closed client from the dictionary, so a copy is enumerated.
+            foreach (var item in this.clientConnectionItems.Values.ToList())
             {
                 if (item != null)
                 {
@@ -675,15 +686,19 @@ namespace VspdDTU
                 ReceiveData = null;
             }
             this._connState = false;
-            if (this._localSocket != null)
+            //关闭监听Socket，ConnServer随之结束
+            if (this._targetSocket != null)
             {
-                this._localSocket.Shutdown(SocketShutdown.Both);
-                this._localSocket.Close();
+                this._targetSocket.Close();
             }
         }
 
         public void closeTcpClent()
         {
+            if (this.udpSocketClient != null)
+            {
+                this.udpSocketClient.Close();
+            }
             //关闭Socket
             if (this._targetSocket != null)
             {
@@ -738,6 +753,10 @@ namespace VspdDTU
             else if (this.tcpType == 4)
             {
                 this._targetSocket.Send(b);
+            }
+            else if (this.tcpType == 5)
+            {
+                this.WebSocletSend(b);
             }
         }
 
@@ -854,6 +873,9 @@ namespace VspdDTU
                     }
                     Thread.Sleep(300);
                 }
+                // 连接成功后开始接收服务器的数据
+                this.ReceiveData = new Thread(this.TcpClientReceiveDataThread) { IsBackground = true };
+                this.ReceiveData.Start();
 
             }
 
@@ -885,10 +907,9 @@ namespace VspdDTU
                 // Only the first receiveNumber bytes of the shared 2 MB buffer are valid. Each
                 // Receive overwrites it.
                 ftvspcPort.WriteData(this.bufferRece, (uint)receiveNumber);
-                this.tcpSendSum += receiveNumber;
-                // This publishes the whole 2 MB buffer, not just the bytes received. Subscribers
-                // have to work out the valid length some other way.
-                this._tcpReceData=bufferRece;
+                _vspdSendSum += receiveNumber;
+                // Only the bytes received are published.
+                this._tcpReceData=bufferRece.Take(receiveNumber).ToArray();
 
             }
             // Removes this client's entry on exit so later broadcasts in SocketSendByte skip it.
@@ -1040,7 +1061,7 @@ namespace VspdDTU
                     // to the virtual port.
                     _vspdSendSum += receiveNumber;
                     ftvspcPort.WriteData(bufferRece, (uint)receiveNumber);
-                    this._tcpReceData=bufferRece;
+                    this._tcpReceData=bufferRece.Take(receiveNumber).ToArray();
 
                 }
                 catch (Exception ex)
@@ -1122,9 +1143,8 @@ namespace VspdDTU
                     }
                     ftvspcPort.WriteData(byteData, (uint)recv);
                     _vspdSendSum += recv;
-                    // Publishes the whole 2 MB receive array, not just recv bytes. The same array
-                    // is reused on each pass.
-                    this._tcpReceData = byteData;
+                    // Publishes just the recv bytes of the reused receive array.
+                    this._tcpReceData = byteData.Take(recv).ToArray();
                     // The 10 ms pause between datagrams limits this loop's rate. Any socket error
                     // ends the thread silently.
                     Thread.Sleep(10);
@@ -1162,14 +1182,14 @@ namespace VspdDTU
         }
         public void refreshWeb()
         {
-            if (this.tcpType == 3)
+            if (this.tcpType == 5)
             {
                 this.ws.Send(GetMasterCmd(0x01, "1", null));
             }
         }
         public void mes()
         {
-            if (this.tcpType == 3)
+            if (this.tcpType == 5)
             {
                 UIDForm uIDForm = new UIDForm(this.ws, false);
                 uIDForm.ShowDialog();
@@ -1185,8 +1205,7 @@ namespace VspdDTU
 
         public void WebSocletSend(byte[] buffer)
         {
-            // The buffer argument is not used. Every call sends the same frame built from "1".
-            this.ws.Send(getcmd(0x05, "1"));
+            this.ws.Send(GetMasterCmd(0x05, "1", buffer));
         }
         /// <summary>
         /// 获取指令
@@ -1207,18 +1226,18 @@ namespace VspdDTU
 
             }
             else
-                return null;
+                return getcmd(cmd, devNumber);
         }
-        private byte[] getcmd(byte cmd, string devNumber)
+        private static byte[] getcmd(byte cmd, string devNumber)
         {
             byte[] byteLength = new byte[2];
             byteLength[0] = Convert.ToByte(0xff);
+            byteLength[1] = cmd;
             string valueHex = devNumber;
             // devNumber is read as hex. For example, "1A" gives 0x1A. Values above FF throw on the
             // byte conversion.
             byte[] devHex = { Convert.ToByte(Convert.ToInt32(valueHex, 16)) };//把DEV号放到帧尾部
-            // The result is three bytes: 0xff, 0, and the device byte. The second byte keeps its
-            // default of 0.
+            // The result is three bytes: 0xff, cmd, and the device byte.
             Byte[] cmmni = byteLength.Concat(devHex).ToArray();//连接byte[]
             return cmmni;
 
@@ -1288,23 +1307,21 @@ namespace VspdDTU
                 if (e.RawData[1] == 0x2 || e.RawData[1] == 0x3)
                 {
                     this._tcpStateColor = Color.FromArgb(0, 192, 0);
-                    // GetMasterCmd returns a frame only for cmd 0x5, so this passes the result for
-                    // 0x1 straight to Send.
                     this.ws.Send(GetMasterCmd(0x1, "1", null));
                     return;
                 }
             }
             // Only type 5 passes WebSocket payloads on to the virtual port. Other types still
-            // publish them through _vspdReceData below.
+            // publish them through _tcpReceData below.
             if (this.tcpType == 5)
             {
                 ftvspcPort.WriteData(e.RawData, (uint)e.RawData.Length);
                 _vspdSendSum += e.RawData.Length;
             }
 
-            // The raw message array is published as is. Subscribers get the same instance the
-            // library handed over, not a copy.
-            this._vspdReceData = e.RawData;
+            // The raw message array is published as network data. Subscribers get the same
+            // instance the library handed over, not a copy.
+            this._tcpReceData = e.RawData;
         }
     }
 }
