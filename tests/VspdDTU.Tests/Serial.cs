@@ -96,7 +96,7 @@ namespace VspdDTU.Tests
             while (n < count)
             {
                 Task<int> read = stream.ReadAsync(buffer, n, count - n);
-                Assert.True(read.Wait(5000), "读取超时");
+                WaitFor(() => read.IsCompleted);
                 n += read.Result;
             }
             return buffer;
