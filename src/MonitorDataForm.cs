@@ -29,9 +29,10 @@ namespace VspdDTU
         public MonitorDataForm(int dgIndex)
 		{
 			index = dgIndex;
-			// Widths are read before InitializeComponent but applied only after it, because the
-			// grid columns exist only once it has run. The count comes from the second dimension
-			// of Resources.UartDataMonitorForm and must not exceed the five grid columns.
+			// Widths are fractions of the grid width, read before InitializeComponent but applied
+			// only after it, because the grid columns exist only once it has run. The count comes
+			// from the second dimension of Resources.UartDataMonitorForm and must not exceed the
+			// five grid columns.
 			double[] ks=new double[Resources.UartDataMonitorForm.GetLength(1)];
 			for (int i =0;i<ks.Length ;i ++)
 			{
@@ -50,7 +51,7 @@ namespace VspdDTU
 
 			for (int i = 0; i < Resources.UartDataMonitorForm.GetLength(1); i++)
 			{
-				dg_MonitorData.Columns[i].Width = (int)ks[i];
+				dg_MonitorData.Columns[i].Width = (int)(ks[i] * dg_MonitorData.Width);
 				dg_MonitorData.Columns[i].Frozen = (bool)IniFile.GetValue("Frozen", "Column"+i.ToString());
 				dg_MonitorData.Columns[i].Visible = (bool)IniFile.GetValue("Visible", "Column"+i.ToString());
 			}
@@ -81,7 +82,7 @@ namespace VspdDTU
 		{
 			bool isOk=false;
 			SaveFileDialog save = new SaveFileDialog();
-			save.FileName = txb_Data.Text + DateTime.Now.ToShortDateString();
+			save.FileName = txb_Data.Text + DateTime.Now.ToShortDateString().Replace('/', '-');
 			save.Filter = Resources.FileExtensions;
             if (save.ShowDialog() == DialogResult.OK)
             {
@@ -234,6 +235,7 @@ namespace VspdDTU
 		/// </summary>
 		public bool SaveCSV(string fullPath)
 		{
+			StreamWriter sw = null;
 			try
 			{
 				DataGridViewColumnCollection myDgvCollection = dg_MonitorData.Columns;
@@ -251,7 +253,7 @@ namespace VspdDTU
                     File.Create(fullPath).Close();
 
                 FileStream fs = new FileStream(fullPath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                StreamWriter sw = new StreamWriter(fs, Encoding.Unicode);
+                sw = new StreamWriter(fs, Encoding.Unicode);
                 sw.Write(strLine);
 				//开始写数据
                 
@@ -282,6 +284,14 @@ namespace VspdDTU
 			catch
 			{
 				return false;
+			}
+			finally
+			{
+				//出错时也关闭文件
+				if (sw != null)
+				{
+					sw.Close();
+				}
 			}
 		}
 		public bool exportExcel()

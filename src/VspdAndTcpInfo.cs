@@ -1,5 +1,6 @@
 using FabulaTech.VSPC;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -383,7 +384,8 @@ namespace VspdDTU
         private long tcpReceiveSum;
         private long tcpSendSum;
 
-        private Dictionary<string, Socket> clientConnectionItems = new Dictionary<string, Socket>();
+        //接收线程、发送和监听线程同时使用，所以用线程安全的字典
+        private IDictionary<string, Socket> clientConnectionItems = new ConcurrentDictionary<string, Socket>();
         public Socket _targetSocket;
         public Socket _localSocket;
         private bool connState = false;
@@ -725,10 +727,14 @@ namespace VspdDTU
         public void SocketSendByte(byte[] b)
         {
 
-            // Type 1 replies to ep, the last UDP sender. Type 2 uses the connected UDP peer.
+            // Type 1 replies to ep, the last UDP sender; before anyone has sent, ep is the
+            // server's own endpoint and nothing is sent. Type 2 uses the connected UDP peer.
             if (this.tcpType == 1)
             {
-                udpSocketClient.SendTo(b, ep);
+                if (!ep.Equals(udpSocketClient.LocalEndPoint))
+                {
+                    udpSocketClient.SendTo(b, ep);
+                }
 
             }
             else if (this.tcpType == 2)
@@ -737,17 +743,17 @@ namespace VspdDTU
             }
             else if (this.tcpType == 3)//TCP Server
             {
-                try
+                // Type 3 broadcasts to every accepted client. An exception from one client skips
+                // only that client.
+                foreach (var item in clientConnectionItems)
                 {
-                    // Type 3 broadcasts to every accepted client. An exception from one client
-                    // stops the loop for the clients after it.
-                    foreach (var item in clientConnectionItems)
+                    try
                     {
                         item.Value.Send(b);
                     }
-                }
-                catch (SystemException ex)
-                {
+                    catch (SystemException ex)
+                    {
+                    }
                 }
             }
             else if (this.tcpType == 4)
@@ -841,14 +847,15 @@ namespace VspdDTU
                                 localAddress = IPAddress.Parse(this.localIP);
                             }
                             // Binds the client socket to the chosen local address with an
-                            // ephemeral port (0). If parsing or binding fails, a fresh unbound
-                            // client is used.
+                            // ephemeral port (0). If parsing or binding fails, the old client is
+                            // closed and a fresh unbound client is used.
                             tcpClientSocket.Client.Bind(new IPEndPoint(localAddress, 0));
 
 
                         }
                         catch (Exception)
                         {
+                            tcpClientSocket.Close();
                             tcpClientSocket = new TcpClient();
                         }
                         _tcpState = "正在连接端口...";
@@ -885,6 +892,8 @@ namespace VspdDTU
             this._connState = true;
             Socket clientSocket = (Socket)socketclientpara;
             this._localSocket = clientSocket;
+            //每个客户端用自己的接收缓冲区
+            byte[] clientBuffer = new byte[1024 * 1024 * 2];
 
             // The loop runs while connState is true. Any receive error or a zero-byte read (the
             // peer closed) also ends it.
@@ -894,7 +903,7 @@ namespace VspdDTU
                 int receiveNumber = 0;
                 try
                 {
-                    receiveNumber = clientSocket.Receive(this.bufferRece);
+                    receiveNumber = clientSocket.Receive(clientBuffer);
                 }
                 catch (Exception)
                 {
@@ -904,12 +913,12 @@ namespace VspdDTU
                 {
                     break;
                 }
-                // Only the first receiveNumber bytes of the shared 2 MB buffer are valid. Each
+                // Only the first receiveNumber bytes of this client's 2 MB buffer are valid. Each
                 // Receive overwrites it.
-                ftvspcPort.WriteData(this.bufferRece, (uint)receiveNumber);
+                ftvspcPort.WriteData(clientBuffer, (uint)receiveNumber);
                 _vspdSendSum += receiveNumber;
                 // Only the bytes received are published.
-                this._tcpReceData=bufferRece.Take(receiveNumber).ToArray();
+                this._tcpReceData=clientBuffer.Take(receiveNumber).ToArray();
 
             }
             // Removes this client's entry on exit so later broadcasts in SocketSendByte skip it.
@@ -923,6 +932,8 @@ namespace VspdDTU
                     break;
                 }
             }
+            //客户端断开后关闭它的Socket
+            clientSocket.Close();
 
         }
         private void ConnServer()
@@ -1017,6 +1028,7 @@ namespace VspdDTU
                             }
                             catch (Exception)
                             {
+                                tcpClientSocket.Close();
                                 tcpClientSocket = new TcpClient();
                             }
                             _tcpState = "正在连接端口...";
@@ -1069,6 +1081,10 @@ namespace VspdDTU
                     break;
                 }
             }
+            //服务器断开后不再显示连接成功
+            this._connState = false;
+            this._tcpState = "连接已断开...";
+            this._tcpStateColor = Color.Red;
         }
         #region udp
         private void OpenUDP()
@@ -1139,14 +1155,22 @@ namespace VspdDTU
 
                     else if (this.tcpType == 2)
                     {
-                        recv = this.udpSocketClient.Receive(byteData);
+                        try
+                        {
+                            recv = this.udpSocketClient.Receive(byteData);
+                        }
+                        catch (SocketException ex) when (ex.SocketErrorCode == SocketError.ConnectionRefused || ex.SocketErrorCode == SocketError.ConnectionReset)
+                        {
+                            //目标端口还没打开时发出的数据会报告这个错误，继续接收
+                            continue;
+                        }
                     }
                     ftvspcPort.WriteData(byteData, (uint)recv);
                     _vspdSendSum += recv;
                     // Publishes just the recv bytes of the reused receive array.
                     this._tcpReceData = byteData.Take(recv).ToArray();
-                    // The 10 ms pause between datagrams limits this loop's rate. Any socket error
-                    // ends the thread silently.
+                    // The 10 ms pause between datagrams limits this loop's rate. Any other socket
+                    // error ends the thread silently.
                     Thread.Sleep(10);
                 }
             }

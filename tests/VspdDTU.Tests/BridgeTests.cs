@@ -19,6 +19,9 @@ namespace VspdDTU.Tests
             using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
                 Serial.WaitFor(() => info._tcpState == "正在监听" + port + "端口");
+                // 还没有客户端发来数据时，串口数据不能回到串口
+                Serial.Send(info, "early");
+                Serial.WaitFor(() => info._vspdReceiveSum == 5);
                 peer.Send(Encoding.ASCII.GetBytes("net"), 3, new IPEndPoint(IPAddress.Loopback, port));
                 Assert.Equal("net", Serial.ReadText(serial, 3));
                 Serial.Send(info, "com");
@@ -30,20 +33,24 @@ namespace VspdDTU.Tests
         [Fact]
         public void UdpClientSendsToTarget()
         {
-            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            int localPort = Serial.FreePort();
+            int peerPort = Serial.FreePort();
+            VspdAndTcpInfo info = Serial.Start(2, "", localPort, peerPort);
+            using (FileStream serial = Serial.Open(info))
             {
-                int localPort = Serial.FreePort();
-                VspdAndTcpInfo info = Serial.Start(2, "", localPort, ((IPEndPoint)peer.Client.LocalEndPoint).Port);
-                using (FileStream serial = Serial.Open(info))
+                Serial.WaitFor(() => info._tcpState == "连接成功");
+                // 目标端口还没打开时发出数据，之后仍要收到目标的数据
+                Serial.Send(info, "lost");
+                Serial.WaitFor(() => info._vspdReceiveSum == 4);
+                using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, peerPort)))
                 {
-                    Serial.WaitFor(() => info._tcpState == "连接成功");
                     Serial.Send(info, "com");
                     Assert.Equal("com", Receive(peer));
                     peer.Send(Encoding.ASCII.GetBytes("net"), 3, new IPEndPoint(IPAddress.Loopback, localPort));
                     Assert.Equal("net", Serial.ReadText(serial, 3));
                 }
-                Serial.Delete(info);
             }
+            Serial.Delete(info);
         }
 
         [Fact]
@@ -82,6 +89,8 @@ namespace VspdDTU.Tests
                 Assert.Equal("net", Serial.ReadText(serial, 3));
                 Serial.Send(info, "com");
                 Assert.Equal("com", Serial.ReadText(client.GetStream(), 3));
+                client.Close();
+                Serial.WaitFor(() => info._tcpState == "连接已断开...");
                 Serial.Delete(info);
             }
             server.Stop();

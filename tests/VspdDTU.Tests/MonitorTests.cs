@@ -26,10 +26,12 @@ namespace VspdDTU.Tests
                 Serial.ReadText(serial, 3);
                 Serial.Send(info, "com");
                 Serial.ReadText(client.GetStream(), 3);
+                Serial.Write(client.GetStream(), "net");
+                Serial.ReadText(serial, 3);
             }
             // "net" = 6E6574 来自网络，"com" = 636F6D 来自串口
-            Serial.WaitFor(() => Rows(Sys.MdfArray[1]).SequenceEqual(new[] { "VADP 6E6574", "COM 636F6D" })
-                && Rows(Sys.MdfArray[0]).SequenceEqual(new[] { "COM 6E6574", "VADP 636F6D" }));
+            Serial.WaitFor(() => Rows(Sys.MdfArray[1]).SequenceEqual(new[] { "VADP 6E6574", "COM 636F6D", "VADP 6E6574" })
+                && Rows(Sys.MdfArray[0]).SequenceEqual(new[] { "COM 6E6574", "VADP 636F6D", "COM 6E6574" }));
             MainFrmTests.DeleteBridge(frm, name);
             Sys.MdfArray[0].Close();
             Sys.MdfArray[1].Close();
