@@ -6,59 +6,11 @@ namespace VspdDTU;
 /// </summary>
 public class DevInfo
 {
-	private string ce;
+	public string Identifier { get; set; }
 
-	private string cf;
+	public string showID { get; set; }
 
-	private string cg;
+	public string Name { get; set; }
 
-	private string ch;
-
-	public string Identifier
-	{
-		get
-		{
-			return ce;
-		}
-		set
-		{
-			ce = value;
-		}
-	}
-
-	public string showID
-	{
-		get
-		{
-			return cf;
-		}
-		set
-		{
-			cf = value;
-		}
-	}
-
-	public string Name
-	{
-		get
-		{
-			return cg;
-		}
-		set
-		{
-			cg = value;
-		}
-	}
-
-	public string number
-	{
-		get
-		{
-			return ch;
-		}
-		set
-		{
-			ch = value;
-		}
-	}
+	public string number { get; set; }
 }

@@ -7,146 +7,26 @@ namespace VspdDTU;
 /// </summary>
 public class GroupList
 {
-	private string bt;
+	public string devID { get; set; }
 
-	private string bu;
+	public string AccountId { get; set; }
 
-	private string bv;
+	public string acc_name { get; set; }
 
-	private string bw;
+	public string org_id { get; set; }
 
-	private string bx;
+	public string org_name { get; set; }
 
-	private string bz;
+	public string Name { get; set; }
 
-	private string ca;
-
-	private string cb;
-
-	private string cc;
-
-	private string cd;
-
-	public string devID
-	{
-		get
-		{
-			return bt;
-		}
-		set
-		{
-			bt = value;
-		}
-	}
-
-	public string AccountId
-	{
-		get
-		{
-			return bu;
-		}
-		set
-		{
-			bu = value;
-		}
-	}
-
-	public string acc_name
-	{
-		get
-		{
-			return bv;
-		}
-		set
-		{
-			bv = value;
-		}
-	}
-
-	public string org_id
-	{
-		get
-		{
-			return bw;
-		}
-		set
-		{
-			bw = value;
-		}
-	}
-
-	public string org_name
-	{
-		get
-		{
-			return bx;
-		}
-		set
-		{
-			bx = value;
-		}
-	}
-
-	public string Name
-	{
-		get
-		{
-			return bz;
-		}
-		set
-		{
-			bz = value;
-		}
-	}
-
-	public string transfer_groups
-	{
-		get
-		{
-			return ca;
-		}
-		set
-		{
-			ca = value;
-		}
-	}
+	public string transfer_groups { get; set; }
 
 	/// <summary>
 	/// Held as text, not a number; an unset value is null, not zero.
 	/// </summary>
-	public string count_device
-	{
-		get
-		{
-			return cb;
-		}
-		set
-		{
-			cb = value;
-		}
-	}
+	public string count_device { get; set; }
 
-	public string created_at
-	{
-		get
-		{
-			return cc;
-		}
-		set
-		{
-			cc = value;
-		}
-	}
+	public string created_at { get; set; }
 
-	public string operation
-	{
-		get
-		{
-			return cd;
-		}
-		set
-		{
-			cd = value;
-		}
-	}
+	public string operation { get; set; }
 }
