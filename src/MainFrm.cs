@@ -248,7 +248,7 @@ namespace VspdDTU
             foreach (VspdAndTcpInfo info in MainFrm.List)
             {
                 list.Add(string.Join("|", info._vspdName, info._baudRate, info._wordLength, info._parity, info._stopBits, info._tcpType,
-                    info._targetIP, info._targetPort, info._localIP, info._localProt, info._wwsUrl, info._token));
+                    info._targetIP, info._targetPort, info._localIP, info._localPort, info._wwsUrl, info._token));
             }
             Settings.Default.VspdList = list;
             Settings.Default.Save();
@@ -267,7 +267,7 @@ namespace VspdDTU
             info._targetIP = item[6];
             info._targetPort = item[7] == "" ? 0 : int.Parse(item[7]);
             info._localIP = item[8];
-            info._localProt = item[9] == "" ? 0 : int.Parse(item[9]);
+            info._localPort = item[9] == "" ? 0 : int.Parse(item[9]);
             info._wwsUrl = item[10];
             info._token = item[11];
             return info;

@@ -354,7 +354,7 @@ namespace VspdDTU
         private string targetIp;
         private int targetPort;
         private string localIP;
-        private int localProt;
+        private int localPort;
         private bool isTorravo;
         private string wwsUrl;
         private string token;
@@ -375,7 +375,7 @@ namespace VspdDTU
                 localIP = value;
             }
         }
-        public int _localProt { get { return localProt; } set { localProt = value; } }
+        public int _localPort { get { return localPort; } set { localPort = value; } }
         public bool _isTorravo { get { return isTorravo; } set { isTorravo = value; } }
         public string _wwsUrl { get { return wwsUrl; } set { wwsUrl = value; } }
         public string _token { get { return token; } set { token = value; } }
@@ -390,7 +390,6 @@ namespace VspdDTU
         public Socket _localSocket;
         private bool connState = false;
         private string tcpState;
-        private Color bc;
         private byte[] bufferRece = new byte[1024 * 1024 * 2];
         private Thread ReceiveData;
         private Socket udpSocketClient;
@@ -695,7 +694,7 @@ namespace VspdDTU
             }
         }
 
-        public void closeTcpClent()
+        public void closeTcpClient()
         {
             if (this.udpSocketClient != null)
             {
@@ -762,7 +761,7 @@ namespace VspdDTU
             }
             else if (this.tcpType == 5)
             {
-                this.WebSocletSend(b);
+                this.WebSocketSend(b);
             }
         }
 
@@ -789,7 +788,7 @@ namespace VspdDTU
             this._targetSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                IPEndPoint ep = new System.Net.IPEndPoint(localIP, this.localProt);
+                IPEndPoint ep = new System.Net.IPEndPoint(localIP, this.localPort);
                 this._targetSocket.Bind(ep);
                 // The backlog of 100 limits how many connections can wait before ConnServer
                 // accepts them.
@@ -803,7 +802,7 @@ namespace VspdDTU
             {
                 // Any bind or listen failure is reported as the port being taken, with the
                 // exception message added.
-                _tcpState = "错误监听端口：[" + this.localProt + "] 已经被占用..." + e.Message;
+                _tcpState = "错误监听端口：[" + this.localPort + "] 已经被占用..." + e.Message;
                 _connState = false;
                 return false;
 
@@ -979,14 +978,14 @@ namespace VspdDTU
         /// <summary>
         /// 重连客户端
         /// </summary>
-        private void ResenConn()
+        private void ResetConn()
         {
             this._connState = false;
-            this.TcpClientResetConn = new Thread(new ThreadStart(this.ResenConnServer));
+            this.TcpClientResetConn = new Thread(new ThreadStart(this.ResetConnServer));
             this.TcpClientResetConn.Start();
 
         }
-        private void ResenConnServer()
+        private void ResetConnServer()
         {
             TcpClient tcpClientSocket = new TcpClient();
             // Type 1 only reopens UDP. For other types this thread polls every second and
@@ -1098,8 +1097,7 @@ namespace VspdDTU
                 udpSocketClient.Bind(localSocket);
                 ep = (EndPoint)localSocket;
                 this._tcpState = "正在监听" + this.targetPort + "端口";
-                bc = Color.FromArgb(0, 192, 0);
-                this._tcpStateColor = bc;
+                this._tcpStateColor = Color.FromArgb(0, 192, 0);
             }
             else if (this.tcpType == 2)
             {
@@ -1107,7 +1105,7 @@ namespace VspdDTU
                 IPAddress localIP = IPAddress.Any;
                 //绑定服务器IP和端口号
                 IPAddress dstIP = IPAddress.Parse(this.targetIp);
-                IPEndPoint localSocket = new IPEndPoint(localIP, this.localProt);
+                IPEndPoint localSocket = new IPEndPoint(localIP, this.localPort);
                 udpSocketClient.Bind(localSocket);
                 // ep is set to the local endpoint here. Type 2 sends go through the connected
                 // socket, so ep is not used for sending.
@@ -1197,7 +1195,7 @@ namespace VspdDTU
             // Only fatal library messages are logged.
             this.ws.Log.Level = LogLevel.Fatal;
 
-            this.ws.OnMessage += this.bl;
+            this.ws.OnMessage += this.ws_OnMessage;
             // This sets the backing field directly, so no TcpStateChange event is raised for the
             // URL.
             tcpState = wsurl;
@@ -1227,7 +1225,7 @@ namespace VspdDTU
 
 
 
-        public void WebSocletSend(byte[] buffer)
+        public void WebSocketSend(byte[] buffer)
         {
             this.ws.Send(GetMasterCmd(0x05, "1", buffer));
         }
@@ -1286,16 +1284,16 @@ namespace VspdDTU
             switch (tcpType)
             {
                 case 1:
-                    this.closeTcpClent();
+                    this.closeTcpClient();
                     break;
                 case 2:
-                    this.closeTcpClent();
+                    this.closeTcpClient();
                     break;
                 case 3:
                     this.closeTcpServer();
                     break;
                 case 4:
-                    this.closeTcpClent();
+                    this.closeTcpClient();
                     break;
                 // Type 5 is the WebSocket relay, so closing it marks the state as disconnected in
                 // red.
@@ -1315,7 +1313,7 @@ namespace VspdDTU
         /// Handles every WebSocket message. Text frames are ignored. Any binary frame marks the
         /// link as connected, even one that is then treated as a control reply and not forwarded.
         /// </summary>
-        private void bl(object sender, MessageEventArgs e)
+        private void ws_OnMessage(object sender, MessageEventArgs e)
         {
             if (!e.IsBinary)
             {

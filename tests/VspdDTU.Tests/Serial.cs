@@ -43,7 +43,7 @@ namespace VspdDTU.Tests
             info._stopBits = 1;
             info._tcpType = tcpType;
             info._localIP = localIP;
-            info._localProt = localPort;
+            info._localPort = localPort;
             info._targetIP = "127.0.0.1";
             info._targetPort = targetPort;
             info._wwsUrl = wsUrl;
