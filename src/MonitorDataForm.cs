@@ -36,7 +36,7 @@ namespace VspdDTU
 			double[] ks=new double[Resources.UartDataMonitorForm.GetLength(1)];
 			for (int i =0;i<ks.Length ;i ++)
 			{
-				ks[i] =(double)Sys.Profile.GetValue("UartDataMonitorForm_Column"+i.ToString(),0.1f);
+				ks[i] =Sys.Profile.GetValue("UartDataMonitorForm_Column"+i.ToString(),0.1f);
 			}
 			InitializeComponent();
 			// Index 0 marks this window as the TX log; any other index marks it as RX.
@@ -52,8 +52,8 @@ namespace VspdDTU
 			for (int i = 0; i < Resources.UartDataMonitorForm.GetLength(1); i++)
 			{
 				dg_MonitorData.Columns[i].Width = (int)(ks[i] * dg_MonitorData.Width);
-				dg_MonitorData.Columns[i].Frozen = (bool)IniFile.GetValue("Frozen", "Column"+i.ToString());
-				dg_MonitorData.Columns[i].Visible = (bool)IniFile.GetValue("Visible", "Column"+i.ToString());
+				dg_MonitorData.Columns[i].Frozen = IniFile.GetValue("Frozen", "Column"+i.ToString());
+				dg_MonitorData.Columns[i].Visible = IniFile.GetValue("Visible", "Column"+i.ToString());
 			}
 
 
@@ -126,7 +126,6 @@ namespace VspdDTU
 
 		private void btn_Exit_Click(object sender, EventArgs e)
 		{
-            if (Sys.IsDebug) MyDebug.WriteLine("MonitorDataForm Close");
             if (Sys.IsDebug) MyDebug.WriteLine("MonitorDataForm Close");
 
             // After confirmation the form is hidden, not disposed, and its slot in Sys.MdfArray is

@@ -334,13 +334,12 @@ namespace VspdDTU
             List<byte> buffer4send = new List<byte>();
             for (int i = 0; i < countToRead; i++)
             {
-                byte readBuffer = buffer[i];
-                buffer4send.Add(readBuffer);
+                buffer4send.Add(buffer[i]);
             }
 
             // The length passed is buffer.Length. It always equals the copied list's size, because
             // every byte is copied across.
-            int count = this.ftvspcPort.WriteData(buffer4send.ToArray(), (uint)buffer.Length);
+            this.ftvspcPort.WriteData(buffer4send.ToArray(), (uint)buffer.Length);
             // The send total grows by the full input length. The count WriteData returns is not
             // used.
             _vspdSendSum = _vspdSendSum + countToRead;
@@ -750,7 +749,7 @@ namespace VspdDTU
                     {
                         item.Value.Send(b);
                     }
-                    catch (SystemException ex)
+                    catch (SystemException)
                     {
                     }
                 }
@@ -788,8 +787,8 @@ namespace VspdDTU
             this._targetSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                IPEndPoint ep = new System.Net.IPEndPoint(localIP, this.localPort);
-                this._targetSocket.Bind(ep);
+                IPEndPoint localEndPoint = new IPEndPoint(localIP, this.localPort);
+                this._targetSocket.Bind(localEndPoint);
                 // The backlog of 100 limits how many connections can wait before ConnServer
                 // accepts them.
                 this._targetSocket.Listen(100);
@@ -865,7 +864,6 @@ namespace VspdDTU
                         _targetSocket = tcpClientSocket.Client;
                         this._connState = true;
                         this._tcpState = "连接成功";
-                        this._connState = true;
                         _tcpStateColor = Color.FromArgb(0, 192, 0);
 
 
@@ -1038,7 +1036,6 @@ namespace VspdDTU
                             _targetSocket = tcpClientSocket.Client;
                             this._connState = true;
                             this._tcpState = "连接成功";
-                            this._connState = true;
                             _tcpStateColor = Color.FromArgb(0, 192, 0);
                         }
                         catch (Exception ex)
@@ -1075,7 +1072,7 @@ namespace VspdDTU
                     this._tcpReceData=bufferRece.Take(receiveNumber).ToArray();
 
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     break;
                 }
@@ -1093,9 +1090,9 @@ namespace VspdDTU
                 udpSocketClient = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 IPAddress localIP = IPAddress.Parse(this.localIP);
                 //绑定服务器IP和端口号
-                IPEndPoint localSocket = new IPEndPoint(localIP, this.targetPort);
-                udpSocketClient.Bind(localSocket);
-                ep = (EndPoint)localSocket;
+                IPEndPoint localEndPoint = new IPEndPoint(localIP, this.targetPort);
+                udpSocketClient.Bind(localEndPoint);
+                ep = localEndPoint;
                 this._tcpState = "正在监听" + this.targetPort + "端口";
                 this._tcpStateColor = Color.FromArgb(0, 192, 0);
             }
@@ -1105,11 +1102,11 @@ namespace VspdDTU
                 IPAddress localIP = IPAddress.Any;
                 //绑定服务器IP和端口号
                 IPAddress dstIP = IPAddress.Parse(this.targetIp);
-                IPEndPoint localSocket = new IPEndPoint(localIP, this.localPort);
-                udpSocketClient.Bind(localSocket);
+                IPEndPoint localEndPoint = new IPEndPoint(localIP, this.localPort);
+                udpSocketClient.Bind(localEndPoint);
                 // ep is set to the local endpoint here. Type 2 sends go through the connected
                 // socket, so ep is not used for sending.
-                ep = (EndPoint)localSocket;
+                ep = localEndPoint;
                 IPEndPoint mRemote = new IPEndPoint(dstIP, this.targetPort);
                 // Connecting the UDP socket fixes the remote peer, so Send and Receive need no
                 // endpoint. The status is set to connected without any exchange with the peer.
@@ -1122,8 +1119,7 @@ namespace VspdDTU
                 _tcpStateColor = Color.FromArgb(0, 192, 0);
             }
 
-            byte[] buffer = new byte[1024 * 1024 * 2];
-            bufferRece = buffer;
+            bufferRece = new byte[1024 * 1024 * 2];
 
             new Thread(udpreceivedata)
             {
@@ -1172,7 +1168,7 @@ namespace VspdDTU
                     Thread.Sleep(10);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
 
@@ -1189,16 +1185,15 @@ namespace VspdDTU
 
         public bool WebSocketOpen()
         {
-            string wsurl = this.wwsUrl;
             // The token is added as a query parameter without URL encoding.
-            this.ws = new WebSocket(wsurl + "?token=" + this._token);
+            this.ws = new WebSocket(this.wwsUrl + "?token=" + this._token);
             // Only fatal library messages are logged.
             this.ws.Log.Level = LogLevel.Fatal;
 
             this.ws.OnMessage += this.ws_OnMessage;
             // This sets the backing field directly, so no TcpStateChange event is raised for the
             // URL.
-            tcpState = wsurl;
+            tcpState = this.wwsUrl;
             this.ws.Connect();
             return true;
         }
@@ -1243,8 +1238,7 @@ namespace VspdDTU
                 // A pass-through frame is 0x5 and 0, followed by the payload. A null payload makes
                 // Concat throw.
                 byte[] r = { 0x5, 0 };
-                Byte[] cmmni = r.Concat(b).ToArray();
-                return cmmni;
+                return r.Concat(b).ToArray();
 
             }
             else
@@ -1253,15 +1247,13 @@ namespace VspdDTU
         private static byte[] getcmd(byte cmd, string devNumber)
         {
             byte[] byteLength = new byte[2];
-            byteLength[0] = Convert.ToByte(0xff);
+            byteLength[0] = 0xff;
             byteLength[1] = cmd;
-            string valueHex = devNumber;
             // devNumber is read as hex. For example, "1A" gives 0x1A. Values above FF throw on the
             // byte conversion.
-            byte[] devHex = { Convert.ToByte(Convert.ToInt32(valueHex, 16)) };//把DEV号放到帧尾部
+            byte[] devHex = { Convert.ToByte(Convert.ToInt32(devNumber, 16)) };//把DEV号放到帧尾部
             // The result is three bytes: 0xff, cmd, and the device byte.
-            Byte[] cmmni = byteLength.Concat(devHex).ToArray();//连接byte[]
-            return cmmni;
+            return byteLength.Concat(devHex).ToArray();//连接byte[]
 
         }
         private void WebSocketCloser()
